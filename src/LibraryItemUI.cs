@@ -32,7 +32,7 @@ public class LibraryItemUI : MonoBehaviour
             // "Lo.Fi" shows as "Lo".
             string folderName = Path.GetFileNameWithoutExtension(folderPath);
             txtName.text = folderName;
-            string thumbnailPath = folderPath + "\\Thumbnail.jpg";
+            string thumbnailPath = Path.Combine(folderPath, "Thumbnail.jpg");
             if (File.Exists(thumbnailPath))
             {
                 Texture2D tt = ImageLoader.LoadImageByIO(thumbnailPath);
@@ -60,7 +60,7 @@ public class LibraryItemUI : MonoBehaviour
         {
             string folderName = Path.GetFileNameWithoutExtension(musicLib.directory);
             txtName.text = folderName;
-            string thumbnailPath = musicLib.directory + "\\Thumbnail.jpg";
+            string thumbnailPath = Path.Combine(musicLib.directory, "Thumbnail.jpg");
             if (File.Exists(thumbnailPath))
             {
                 Texture2D tt = ImageLoader.LoadImageByIO(thumbnailPath);

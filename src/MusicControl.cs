@@ -77,7 +77,7 @@ public class MusicControl : MonoBehaviour
             {
                 foreach(string itemName in lib.audioName)
                 {
-                    string url = Path.Combine(lib.directory, itemName);
+                    string url = lib.directory + "\\" + itemName;
                     playList.Add(url);
                 }
             }

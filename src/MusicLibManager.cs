@@ -80,8 +80,8 @@ public class MusicLibManager : MonoBehaviour
                 obj.SetActive(true);
 
                 musicItemList.Add(obj);
-                // Joined with a backslash so the path matches the Path.Combine entries
-                // MusicControl creates for defaults and the membership checks succeed.
+                // Joined with a backslash so the path matches the entries MusicControl creates
+                // for defaults and the membership checks succeed.
                 string itemPath = libInfo.directory + "\\" + itemName;
                 MusicItemUI itemUI = obj.GetComponent<MusicItemUI>();
                 itemUI.SetPath(itemPath);
