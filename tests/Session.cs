@@ -44,5 +44,5 @@ public class Session
 
     public string Text(string path) => Get<UnityEngine.UI.Text>(path).text;
 
-    public bool Active(string path) => Host.Find(path).activeInHierarchy;
+    public bool Active(string path) => Host.Find(path).activeSelf;
 }
