@@ -146,10 +146,11 @@ public class Host
         _ => null,
     };
 
-    /// <summary>The public method of that name on the object or one of its components.</summary>
+    /// <summary>The public method of that name on one of the object's scripts, else on one of its
+    /// other components or the object itself.</summary>
     static string Call(GameObject go, string methodName, string[] args)
     {
-        foreach (object target in new object[] { go }.Concat(go.components))
+        foreach (object target in go.components.OrderBy(c => c is MonoBehaviour ? 0 : 1).Append<object>(go))
         {
             MethodInfo method = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
