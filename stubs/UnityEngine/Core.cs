@@ -77,18 +77,19 @@ namespace UnityEngine
         public int width, height, refreshRate;
     }
 
-    /// <summary>The stand-in display: one fixed list of modes; a window starts at 1280 x 720.</summary>
+    /// <summary>The stand-in display: 2560 x 1080 at most, one fixed list of modes; a window
+    /// starts at 1280 x 720.</summary>
     public static class Screen
     {
         public static int width = 1280, height = 720;
         public static bool fullScreen;
-        public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+        public static Resolution currentResolution => new Resolution { width = 2560, height = 1080, refreshRate = 60 };
         public static Resolution[] resolutions => new[]
         {
             new Resolution { width = 1280, height = 720, refreshRate = 60 },
-            new Resolution { width = 1600, height = 900, refreshRate = 60 },
             new Resolution { width = 1920, height = 1080, refreshRate = 60 },
             new Resolution { width = 1920, height = 1080, refreshRate = 144 },
+            new Resolution { width = 2560, height = 1080, refreshRate = 60 },
         };
         public static void SetResolution(int width, int height, bool fullscreen)
         {
