@@ -25,7 +25,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object other) => base.Equals(other);
         public override int GetHashCode() => base.GetHashCode();
-        public static implicit operator bool(Object o) => o != null;
 
         /// <summary>
         /// Clones the hierarchy and its components; fields that point into the original hierarchy
