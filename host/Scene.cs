@@ -140,6 +140,7 @@ public static class Scene
         Transform records = Node("Rows", record.transform).transform;
         ItemRecord itemRecord = Add<ItemRecord>("ItemRecord", records);
         record.itemRecordObj = itemRecord.gameObject;
+        itemRecord.gameObject.SetActive(false);
         itemRecord.txt_focusContent = Label("Task", itemRecord.transform);
         itemRecord.txt_focusTime = Label("Time", itemRecord.transform);
 
@@ -167,6 +168,7 @@ public static class Scene
         Transform cards = Node("Libraries", library.transform).transform;
         LibraryItemUI card = Add<LibraryItemUI>("LibraryItem", cards);
         library.itemObj = card.gameObject;
+        card.gameObject.SetActive(false);
         card.txtName = Label("Name", card.transform);
         card.imgThumbnail = Add<RawImage>("Thumbnail", card.transform);
         card.areaRect = (RectTransform)card.transform;
@@ -175,6 +177,7 @@ public static class Scene
         Transform tracks = Node("Tracks", library.transform).transform;
         MusicItemUI track = Add<MusicItemUI>("MusicItem", tracks);
         library.musicItemObj = track.gameObject;
+        track.gameObject.SetActive(false);
         track.txtName = Label("Name", track.transform);
         track.imgPlayBtn = Icon("Play", track.transform, "Play");
         track.imgAddListBtn = Icon("AddList", track.transform, "Add");
