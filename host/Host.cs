@@ -58,7 +58,7 @@ public class Host
                     while (Time.time + Time.deltaTime < end && !Application.quitRequested) Engine.Frame();
                     break;
                 case "pick":
-                    if (FileBrowser.IsOpen) output = FileBrowser.Pick(words.Skip(1).ToArray()) ? "" : "no such file";
+                    if (FileBrowser.IsOpen) output = FileBrowser.Pick(words.Skip(1).ToArray()) ? "" : "no file that the dialog shows";
                     else if (Picker.Opened != null) Picker.Opened.Pick(words[1]);
                     else output = "no dialog is open";
                     break;

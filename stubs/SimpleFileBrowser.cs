@@ -1,5 +1,5 @@
 // Stand-in for Simple File Browser: the load dialog stays open until the host's pick or cancel
-// answers it; pick takes the files that exist.
+// answers it; pick takes the files that exist and that the filters show.
 using System.Collections;
 using System.IO;
 using System.Linq;
@@ -26,9 +26,16 @@ namespace SimpleFileBrowser
         public static string[] Result;
         public static bool IsOpen;
         static bool allowMultiSelection;
+        static string[] extensions;
 
-        public static bool SetFilters(bool showAllFilesFilter, params Filter[] filters) => true;
-        public static bool SetDefaultFilter(string defaultFilter) => true;
+        /// <summary>Without the "All Files" filter, only files of the filters' extensions show.</summary>
+        public static void SetFilters(bool showAllFilesFilter, params Filter[] filters)
+        {
+            extensions = showAllFilesFilter ? null : filters.SelectMany(f => f.extensions).ToArray();
+        }
+
+        /// <summary>The filter first selected; the others stay one click away.</summary>
+        public static void SetDefaultFilter(string defaultFilter) { }
 
         public static IEnumerator WaitForLoadDialog(PickMode pickMode, bool allowMultiSelection, string initialPath, string initialFilename, string title, string loadButtonText)
         {
@@ -43,7 +50,7 @@ namespace SimpleFileBrowser
         /// <summary>The host's pick: false, and the dialog stays open, when no file exists.</summary>
         public static bool Pick(string[] paths)
         {
-            string[] files = paths.Where(File.Exists).Take(allowMultiSelection ? paths.Length : 1).ToArray();
+            string[] files = paths.Where(p => File.Exists(p) && (extensions == null || extensions.Contains(Path.GetExtension(p).ToLower()))).Take(allowMultiSelection ? paths.Length : 1).ToArray();
             if (files.Length == 0) return false;
             Result = files;
             Success = true;

@@ -98,7 +98,8 @@ public class SettingsTests
         SpriteRenderer background = game.Get<SpriteRenderer>("Background");
         Assert.Equal("wide", background.sprite.name);
         Assert.Equal("(10, 10, 1)", background.transform.localScale.ToString());
-        game.Run("call SettingsUI OnAddBg", "pick " + Path.Combine(game.SaveDir, "SaveFile.es3"));
+        File.WriteAllText(Path.Combine(game.SaveDir, "broken.jpg"), "no image");
+        game.Run("call SettingsUI OnAddBg", "pick " + Path.Combine(game.SaveDir, "broken.jpg"));
         Assert.Equal("wide", background.sprite.name);
         game = game.Restart();
         background = game.Get<SpriteRenderer>("Background");

@@ -129,6 +129,7 @@ namespace UnityEngine
             return assets.ToArray();
         }
 
+        /// <summary>Loaded assets stay loaded: memory is not tracked here.</summary>
         public static void UnloadUnusedAssets() { }
     }
 
