@@ -62,6 +62,12 @@ public class DecorationManager : MonoBehaviour
         LocalizationManager.OnLocalizeEvent += OnLocalizeEvent;
     }
 
+    private void OnDestroy()
+    {
+        // Unsubscribe so the static event keeps no destroyed panel.
+        LocalizationManager.OnLocalizeEvent -= OnLocalizeEvent;
+    }
+
     // Start is called before the first frame update
     void Start()
     {

@@ -96,16 +96,15 @@ public class MusicControl : MonoBehaviour
 
     /// <summary>
     /// Builds one clip per frame to spread the load; entries whose file or resource is gone are
-    /// skipped here and pruned from playList only after the loop, because removing inside the
-    /// foreach would break the enumeration.
+    /// skipped here and pruned from playList only after the loop. The loop runs over a copy, as the
+    /// user may import, delete or clear between frames; an entry no longer listed is not built.
     /// </summary>
     private IEnumerator UpdatePlayList()
     {
         musicPlayer.musicClips.Clear();
-        int index = 0;
-        foreach(string clip in playList)
+        foreach(string clip in playList.ToArray())
         {
-            if (!string.IsNullOrEmpty(clip))
+            if (!string.IsNullOrEmpty(clip) && playList.Contains(clip))
             {
                 //初始化MusicClip结构体
                 MusicPlayer.MusicClip item = new MusicPlayer.MusicClip();
@@ -138,18 +137,18 @@ public class MusicControl : MonoBehaviour
                 }
                
                 item.url = clip;
+                // The index counts only the listed clips that were kept: the discarded ones still
+                // stand before it until pruned. So UI positions stay in step with musicClips even
+                // when entries are discarded, deleted or imported meanwhile.
+                int index = playList.IndexOf(clip) - discardList.Count;
                 //初始化音乐列表
-                musicPlayer.musicClips.Add(item);
+                musicPlayer.musicClips.Insert(index, item);
                 musicPlayer.playList.AddNewItem(item, index);
                 // Only an exact match with the path saved at quit restores the previous track.
                 if(clip == curPlayingMusicPath)
                 {
                     musicPlayer.SetUpMusicAudioClip(index,true);
                 }
-                // The index counts only the clips that were kept, so UI positions stay in step
-                // with musicClips even when entries are discarded.
-                index++;
-                
                 yield return null;
             }
         }

@@ -29,6 +29,12 @@ public class RecordUI : MonoBehaviour
         LocalizationManager.OnLocalizeEvent += OnLocalizeEvent;
     }
 
+    private void OnDestroy()
+    {
+        // Unsubscribe so the static event keeps no destroyed panel.
+        LocalizationManager.OnLocalizeEvent -= OnLocalizeEvent;
+    }
+
     /// <summary>
     /// A language change rebuilds the whole list, so the title and minute labels are translated
     /// again.

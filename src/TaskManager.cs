@@ -133,10 +133,9 @@ public class TaskManager : MonoBehaviour
     {
         curTask = new TaskInfo();
         curTask.taskName = if_taskName.text;
-        // int.Parse throws on non-numeric input, so submission relies on the fields holding
-        // integers.
-        curTask.focusLength = int.Parse(if_FocusLength.text);
-        curTask.restLength = int.Parse(if_RestLength.text);
+        // Text that does not parse counts as 0, as with the +/- buttons.
+        int.TryParse(if_FocusLength.text, out curTask.focusLength);
+        int.TryParse(if_RestLength.text, out curTask.restLength);
         curTask.endFocusAlert = tg_focusEndAlert.isOn;
         curTask.endRestAlert = tg_restEndAlert.isOn;
         this.gameObject.SetActive(false);

@@ -79,6 +79,18 @@ public class MusicTests
     }
 
     [Fact]
+    public void PlayListLoadsOnWhileTheUserImportsAndDeletes()
+    {
+        string folder = LocalFolder();
+        Session game = new Session();
+        game.Run("call Canvas/Player OnClickAddLocalFile", $"pick {folder}/One.wav", "call Canvas/Player DeletePlaylistItem 0", "wait 0.2");
+        Assert.Equal("Cafe,Forest,Waves,One", Names());
+        Assert.Equal("One", game.Text(Rows + "[3]/Name"));
+        Assert.Equal("Cafe", Player().clip.name);
+        Assert.True(Player().isPlaying);
+    }
+
+    [Fact]
     public void LibraryRowsFollowThePlayListAndThePlayer()
     {
         Session game = new Session();

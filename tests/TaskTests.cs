@@ -60,6 +60,10 @@ public class TaskTests
         Assert.True(Host.Find("Canvas/Player").GetComponent<AudioSource>().isPlaying);
         Assert.Equal(2, Alerts(game));
         Assert.Equal(2, ES3.Load<List<float>>("focusTimes", file).Count);
+
+        game.Run($"call {Editor} Show true", $"set {Editor}/FocusLength x", $"call {Editor} OnClickSubmit", "wait 0.1");
+        Assert.False(game.Active(Editor));
+        Assert.Equal(new List<float> { 60, 60, 0 }, ES3.Load<List<float>>("focusTimes", file));
     }
 
     static string[] Rows() => Enumerable.Range(1, Host.Find("Canvas/Record/Rows").transform.childCount - 1)
