@@ -152,7 +152,7 @@ public class LibraryItemUI : MonoBehaviour
             {
                 int count = input.Read(buffer, 0, buffer.Length);
                 output.Write(buffer, 0, count);
-                percent = (float)input.Position / (float)input.Length;
+                percent = (float)input.Position / input.Length;
                 Debug.Log(percent.ToString("p"));
             }
         }

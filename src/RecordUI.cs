@@ -108,7 +108,7 @@ public class RecordUI : MonoBehaviour
         RecordType newType = (RecordType)type;
         if (recordType != newType)
         {
-            recordType = (RecordType)type;
+            recordType = newType;
             UpdateRecords(curSelectedDate);
         }
     }
