@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's object model (UnityEngine.Object, GameObject, Component,
 // MonoBehaviour, Transform): objects, components, clones, lifecycle messages and coroutines.
-// The host drives it through Engine; see shared/DESIGN.md for the rules it follows.
+// The host drives it through Engine.
 using System;
 using System.Collections;
 using System.Collections.Generic;
